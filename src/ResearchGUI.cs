@@ -204,9 +204,8 @@ public class ResearchGUI : MonoBehaviour {
                 Reactor.GUI.Instance.UpdateTexts("ResearchText");
                 StatsManager.Instance.achiv_researchedTech++;
 
-                // This checks the technology index, not how many technologies are unlocked, so
-                // unlocking any index of 4 or higher reports the achievement.
-                if(number >= 4) {
+                // Reported once five technologies have been researched.
+                if(StatsManager.Instance.achiv_researchedTech >= 5) {
                     SocialPlatforms.Instance.ReportAchievement("achievement_research_5__technologies");
                 }
             } else {

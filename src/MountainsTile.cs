@@ -1,0 +1,5 @@
+public class MountainsTile : ObstacleTile {
+    void OnMouseDown() {
+        RemoveObstaclesWindow.Instance.ShowMountainsWindow(transform.position, gameObject, transform.position);
+    }
+}

@@ -1,0 +1,4 @@
+[System.Serializable]
+public class ResearchCenterStats {
+    public double resPointsProduction;
+}

@@ -1,0 +1,5 @@
+public class TreesTile : ObstacleTile {
+    void OnMouseDown() {
+        RemoveObstaclesWindow.Instance.ShowTreesWindow(transform.position, gameObject, transform.position);
+    }
+}

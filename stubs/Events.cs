@@ -1,0 +1,24 @@
+// Stand-in for UnityEngine.Events: the actions and the event a Button's onClick uses.
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+
+    public class UnityEvent
+    {
+        readonly List<UnityAction> calls = new List<UnityAction>();
+
+        public void AddListener(UnityAction call)
+        {
+            calls.Add(call);
+        }
+
+        public void Invoke()
+        {
+            foreach (var call in calls.ToArray()) call();
+        }
+    }
+}
