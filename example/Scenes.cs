@@ -88,6 +88,7 @@ public static class Scenes
             r.researchDone = new UnityEngine.Object[] { Hidden(Panel("researchDone", null)) };
             r.researchNotDone = new UnityEngine.Object[] { Panel("researchNotDone", null) };
             r.newOfferButton = Hidden(Panel("newOfferButton", null));
+            r.resPointsIAP = 500;
             r.buttons = new System.Collections.Generic.List<Button>();
             for (int b = 0; b < 41; b++)
             {

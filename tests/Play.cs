@@ -27,12 +27,20 @@ static class Play
     /// <summary>Runs command lines through the example and returns what it printed.</summary>
     public static string Do(params string[] lines)
     {
+        return Capture(() =>
+        {
+            foreach (var line in lines) Program.Execute(line);
+        });
+    }
+
+    public static string Capture(Action action)
+    {
         var output = new StringWriter();
         var console = Console.Out;
         Console.SetOut(output);
         try
         {
-            foreach (var line in lines) Program.Execute(line);
+            action();
         }
         finally
         {
