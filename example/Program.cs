@@ -20,7 +20,7 @@ public static class Program
         Engine.Quit();
     }
 
-    /// <summary>Runs one command line and prints what changed on screen during it.</summary>
+    /// <summary>Runs one command line and a frame, then prints what changed on screen.</summary>
     public static void Execute(string line)
     {
         var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
@@ -34,7 +34,7 @@ public static class Program
         {
             Console.WriteLine("Error: " + (e is TargetInvocationException ? e.InnerException : e).Message);
         }
-        Engine.EndFrame();
+        Engine.Frame();
         foreach (var change in Engine.TakeChanges()) Console.WriteLine("  " + change);
     }
 

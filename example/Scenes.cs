@@ -135,6 +135,7 @@ public static class Scenes
             Set(w, "_removeNowToolImage", Panel("removeNowTool", removeNow).AddComponent<Image>());
             Set(w, "_freeToolText", Label("freeTool", removeNow));
             Set(w, "_buyMoreWindow", Panel("buyMoreWindow", canvas));
+            Button("closeWindow", canvas).onClick.AddListener(w.HideWindow);
         });
 
         Tile<TreesTile>("trees1", 0, 0);

@@ -17,6 +17,7 @@ public class ResearchTests
     public void ResearchPointsBuyATechnologyAndTheRestRestack()
     {
         Play.NewGame();
+        Engine.Find("researchCenter").SetActive(false);
         StatsManager.Instance.researchPoints = 600;
 
         string shown = Play.Do("click tech2");
@@ -98,7 +99,7 @@ public class ResearchTests
         Play.NewGame();
         double before = StatsManager.Instance.researchPoints;
 
-        Play.Do("wait 5");
+        Engine.Run(5);
 
         Assert.Equal(before + 5, StatsManager.Instance.researchPoints);
     }

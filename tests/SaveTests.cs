@@ -6,6 +6,7 @@ public class SaveTests
     static void PlayAndRestart(int prestigeLoad)
     {
         Play.NewGame();
+        Engine.Find("researchCenter").SetActive(false);
         StatsManager.Instance.researchPoints = 600;
         StatsManager.Instance.money = 42;
         RemoveObstaclesWindow.Instance.AddAxes(5);

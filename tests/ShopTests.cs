@@ -26,7 +26,7 @@ public class ShopTests
         Assert.Equal(0, Purchaser.Instance.purchasedMaps[3]);
         Assert.Equal(0, MapUnlockSystem.Instance.unlockedAreas[3]);
         Assert.Equal(0, RemoveObstaclesWindow.Instance.AxesCount);
-        Assert.Equal(0, StatsManager.Instance.researchPoints);
+        Assert.True(StatsManager.Instance.researchPoints < ResearchGUI.Instance.resPointsIAP);
     }
 
     [Fact]
