@@ -218,6 +218,7 @@ public class RemoveObstaclesWindow : MonoBehaviour {
         removeObstaclesWindowCanvas.SetActive(true);
 
         _removeNowWindow.SetActive(AdsManager.Instance.CanShowRewarded() && _toolsUsed > 1);
+        _buyMoreWindow.SetActive(_toolsUsed > 4);
         _removeNowButton.interactable = AdsManager.Instance.CanShowRewarded();
         _removeNowToolImage.sprite = axeSprite;
         _freeToolText.text = "Free Axe";
