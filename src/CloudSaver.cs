@@ -1,3 +1,4 @@
+using Newtonsoft.Json;
 using UnityEngine;
 
 public class CloudSaver : MonoBehaviour {
@@ -9,10 +10,7 @@ public class CloudSaver : MonoBehaviour {
         Instance = this;
     }
 
-    /// <summary>
-    /// Uploads the save as SavingScript last wrote it to PlayerPrefs.
-    /// </summary>
     public void AuthenticatedCallback() {
-        EasyMobile.GameServices.WriteSavedGame(savedGameName, PlayerPrefs.GetString(SavingScript.DataKey));
+        EasyMobile.GameServices.WriteSavedGame(savedGameName, JsonConvert.SerializeObject(GameData.data));
     }
 }

@@ -1,0 +1,36 @@
+using EasyMobile;
+using Xunit;
+
+public class GameServicesTests
+{
+    [Fact]
+    public void AchievementsBeforeSignInAreDroppedAndQueuedOnesGoOutEveryThreeSeconds()
+    {
+        Play.NewGame();
+        Play.Do("call SocialPlatforms ReportAchievement early_one", "call SocialPlatforms Authenticate",
+            "call SocialPlatforms ReportAchievement first", "call SocialPlatforms ReportAchievement second");
+
+        string first = Play.Do("wait 3");
+        string second = Play.Do("wait 3");
+
+        Assert.Contains("Achievement first reported", first);
+        Assert.DoesNotContain("second", first);
+        Assert.Contains("Achievement second reported", second);
+        Assert.DoesNotContain("early_one", Play.Do("wait 30", "call SocialPlatforms ShowAchivementsUI"));
+    }
+
+    [Fact]
+    public void SignInUploadsTheSaveAndTheScoreGoesOutEveryMinute()
+    {
+        Play.NewGame();
+        StatsManager.Instance.money = 1234;
+        Play.Do("call SocialPlatforms Authenticate");
+
+        Assert.Contains("\"unlockedTechs\"", GameServices.SavedGames["save"]);
+        Assert.DoesNotContain("1234", Play.Capture(GameServices.ShowLeaderboardUI));
+        Play.Do("wait 60");
+        Assert.Contains("leaderboard_money: 1234", Play.Capture(GameServices.ShowLeaderboardUI));
+        StatsManager.Instance.money = 77;
+        Assert.Contains("leaderboard_money: 77", Play.Do("call SocialPlatforms ShowLeaderBoardUI"));
+    }
+}
