@@ -9,7 +9,6 @@ namespace Reactor {
         public TextMeshProUGUI moneyText;
         public TextMeshProUGUI researchText;
         public TextMeshProUGUI messageText;
-        public float messageTime = 2f;
         public bool teslaPanelOpen;
         public double currentMoneyGain;
 
@@ -54,7 +53,7 @@ namespace Reactor {
         public IEnumerator ShowMessage(string message) {
             messageText.text = message;
             messageText.gameObject.SetActive(true);
-            yield return new WaitForSeconds(messageTime);
+            yield return new WaitForSeconds(2);
             messageText.gameObject.SetActive(false);
         }
     }

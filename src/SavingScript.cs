@@ -3,7 +3,7 @@ using PrefsSerializer;
 
 public class SavingScript : MonoBehaviour {
     public static SavingScript Instance;
-    public const string DataKey = "GameData";
+    private const string DataKey = "GameData";
 
     void Awake() {
         Instance = this;

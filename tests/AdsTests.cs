@@ -65,7 +65,7 @@ public class AdsTests
         Play.Do("wait 100", "click teslaNotification", "call RewardedAdsController TeslaPanelNo");
 
         Assert.InRange(StatsManager.Instance.teslaTimer, 199, 300);
-        Assert.True(PlayerPrefs.HasKey(SavingScript.DataKey));
+        Assert.True(PlayerPrefs.HasKey("GameData"));
         Assert.True(Ads.bannerShown);
     }
 
