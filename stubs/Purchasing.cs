@@ -8,13 +8,13 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Purchasing
 {
-    public enum ProductType { Consumable, NonConsumable, Subscription }
+    public enum ProductType { Consumable, NonConsumable }
 
-    public enum PurchaseProcessingResult { Complete, Pending }
+    public enum PurchaseProcessingResult { Complete }
 
-    public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
+    public enum PurchaseFailureReason { PaymentDeclined, DuplicateTransaction }
 
-    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
+    public enum InitializationFailureReason { PurchasingUnavailable }
 
     public static class AppleAppStore { public const string Name = "AppleAppStore"; }
 
@@ -43,13 +43,11 @@ namespace UnityEngine.Purchasing
     public class ProductDefinition
     {
         public readonly string id, storeSpecificId;
-        public readonly ProductType type;
 
-        public ProductDefinition(string id, string storeSpecificId, ProductType type)
+        public ProductDefinition(string id, string storeSpecificId)
         {
             this.id = id;
             this.storeSpecificId = storeSpecificId;
-            this.type = type;
         }
     }
 
@@ -128,7 +126,7 @@ namespace UnityEngine.Purchasing
             foreach (var pair in storeIDs)
                 if (pair.Key == GooglePlay.Name) storeId = pair.Value;
             UnityPurchasing.Catalogue.TryGetValue(id, out var price);
-            products.Add(new Product(new ProductDefinition(id, storeId, type), new ProductMetadata(price ?? ""), null));
+            products.Add(new Product(new ProductDefinition(id, storeId), new ProductMetadata(price ?? ""), null));
             return this;
         }
     }

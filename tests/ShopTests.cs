@@ -7,7 +7,7 @@ public class ShopTests
 {
     static Product Product(string id, string transactionID = "GPA.1234")
     {
-        return new Product(new ProductDefinition(id, id, ProductType.Consumable), new ProductMetadata(""), transactionID);
+        return new Product(new ProductDefinition(id, id), new ProductMetadata(""), transactionID);
     }
 
     static string Paid(string id, string transactionID = "GPA.1234")
