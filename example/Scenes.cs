@@ -138,6 +138,7 @@ public static class Scenes
             Button("closeWindow", canvas).onClick.AddListener(w.HideWindow);
         });
 
+        Tile<TreesTile>("trees0", -32, 0);
         Tile<TreesTile>("trees1", 0, 0);
         Tile<TreesTile>("trees2", 32, 0);
         Tile<MountainsTile>("mountains1", 64, 0);

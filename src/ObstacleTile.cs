@@ -26,6 +26,6 @@ public abstract class ObstacleTile : MonoBehaviour {
     }
 
     static int Cell(float coordinate) {
-        return ((int) coordinate + 16) / 32 + 60;
+        return Mathf.FloorToInt(((int) coordinate + 16) / 32f) + 60;
     }
 }

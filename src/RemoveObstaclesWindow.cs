@@ -136,8 +136,8 @@ public class RemoveObstaclesWindow : MonoBehaviour {
         currentCoordinates = coordinates;
 
         //convert coordinates to position in array
-        actualInstPositionX = ((int) currentCoordinates.x + 16) / 32;
-        actualInstPositionY = ((int) currentCoordinates.y + 16) / 32;
+        actualInstPositionX = Mathf.FloorToInt(((int) currentCoordinates.x + 16) / 32f);
+        actualInstPositionY = Mathf.FloorToInt(((int) currentCoordinates.y + 16) / 32f);
         actualInstPositionX += 60;
         actualInstPositionY += 60;
 
@@ -184,8 +184,8 @@ public class RemoveObstaclesWindow : MonoBehaviour {
         currentCoordinates = coordinates;
 
         //convert coordinates to position in array
-        actualInstPositionX = ((int) currentCoordinates.x + 16) / 32;
-        actualInstPositionY = ((int) currentCoordinates.y + 16) / 32;
+        actualInstPositionX = Mathf.FloorToInt(((int) currentCoordinates.x + 16) / 32f);
+        actualInstPositionY = Mathf.FloorToInt(((int) currentCoordinates.y + 16) / 32f);
         actualInstPositionX += 60;
         actualInstPositionY += 60;
 

@@ -203,6 +203,7 @@ namespace UnityEngine
     {
         public static float Max(float a, float b) { return Math.Max(a, b); }
         public static float Floor(float f) { return (float)Math.Floor(f); }
+        public static int FloorToInt(float f) { return (int)Math.Floor(f); }
     }
 
     public static class Random

@@ -35,6 +35,19 @@ public class ObstacleTests
     }
 
     [Fact]
+    public void ATileLeftOfTheOriginKeepsItsOwnHits()
+    {
+        StartWithAxes(4);
+
+        Play.Do("click trees0", "click useButton", "click useButton", "click closeWindow");
+
+        Assert.Contains("usage: 0/4", Play.Do("click trees1"));
+        Assert.Equal(2, Window.obstaclesPos[59, 60]);
+        Assert.Equal(0.5f, Engine.Find("trees0").GetComponent<Image>().fillAmount);
+        Assert.Equal(1f, Engine.Find("trees1").GetComponent<Image>().fillAmount);
+    }
+
+    [Fact]
     public void WithoutToolsTheRefillTimerGivesOneAfterTheHour()
     {
         Play.NewGame();
