@@ -345,7 +345,8 @@ public class RemoveObstaclesWindow : MonoBehaviour {
         if(dynamiteTimer <= 0)
             DynamitesCount++;
 
-        useTxt.text = StatsManager.languageManager.GetTextValue("OBSTACLES_USE") + " (" + DynamitesCount + ")";
+        if(!treesWindow)
+            useTxt.text = StatsManager.languageManager.GetTextValue("OBSTACLES_USE") + " (" + DynamitesCount + ")";
         _dynamiteCounterRunning = false;
     }
 
