@@ -66,9 +66,16 @@ public class RewardedAdsController : MonoBehaviour
 
     #region PANEL TESLA VIDEO BONUS
 
+    bool _teslaBonusRunning;
+
     //------------Tesla
     public IEnumerator TeslaBonusCoroutine()
     {
+        // A second start while one is running exits at once; the running one counts down the new timer.
+        if (_teslaBonusRunning)
+            yield break;
+        _teslaBonusRunning = true;
+
         // The timer lives on StatsManager and drops by one each second.
         while (StatsManager.Instance.teslaTimer > 0)
         {
@@ -96,6 +103,7 @@ public class RewardedAdsController : MonoBehaviour
             teslaPanelText.text = string.Format(StatsManager.languageManager.GetTextValue("STRING_ACTION_TESLA_TEXT").ToUpper(), GUI.Instance.IntegerSystem(teslaReward, true)).ToUpper();
             NotifySystem.instance.ShowNotification(NotifySystem.NotifyType.RewardedAd);
         }
+        _teslaBonusRunning = false;
     }
     #endregion
 }

@@ -67,6 +67,10 @@ public class AdsTests
         Assert.InRange(StatsManager.Instance.teslaTimer, 199, 300);
         Assert.True(PlayerPrefs.HasKey("GameData"));
         Assert.True(Ads.bannerShown);
+
+        float timer = StatsManager.Instance.teslaTimer;
+        Play.Do("wait 10");
+        Assert.InRange(StatsManager.Instance.teslaTimer, timer - 11, timer - 9);
     }
 
     [Fact]
