@@ -4,19 +4,19 @@ using Xunit;
 public class GameServicesTests
 {
     [Fact]
-    public void AchievementsBeforeSignInAreDroppedAndQueuedOnesGoOutEveryThreeSeconds()
+    public void AchievementsWaitForSignInAndGoOutEveryThreeSeconds()
     {
         Play.NewGame();
-        Play.Do("call SocialPlatforms ReportAchievement early_one", "call SocialPlatforms Authenticate",
-            "call SocialPlatforms ReportAchievement first", "call SocialPlatforms ReportAchievement second");
+        Play.Do("call SocialPlatforms ReportAchievement early", "wait 30");
+        Assert.DoesNotContain("early", Play.Capture(GameServices.ShowAchievementsUI));
 
+        Play.Do("call SocialPlatforms Authenticate", "call SocialPlatforms ReportAchievement second");
         string first = Play.Do("wait 3");
         string second = Play.Do("wait 3");
 
-        Assert.Contains("Achievement first reported", first);
+        Assert.Contains("Achievement early reported", first);
         Assert.DoesNotContain("second", first);
         Assert.Contains("Achievement second reported", second);
-        Assert.DoesNotContain("early_one", Play.Do("wait 30", "call SocialPlatforms ShowAchivementsUI"));
     }
 
     [Fact]
