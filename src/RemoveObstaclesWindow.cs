@@ -314,7 +314,7 @@ public class RemoveObstaclesWindow : MonoBehaviour {
     }
 
     bool _dynamiteCounterRunning;
-    bool _axeCounterRunnig;
+    bool _axeCounterRunning;
 
     /// <summary>
     /// Counts down one second per step from 3600 ("60:00") while no dynamite is held, then grants
@@ -351,9 +351,9 @@ public class RemoveObstaclesWindow : MonoBehaviour {
     }
 
     IEnumerator AxeCounter() {
-        if(_axeCounterRunnig)
+        if(_axeCounterRunning)
             yield break;
-        _axeCounterRunnig = true;
+        _axeCounterRunning = true;
         while(axeTimer > 0 && AxesCount <= 0) {
             yield return new WaitForSeconds(1);
             axeTimer--;
@@ -376,6 +376,6 @@ public class RemoveObstaclesWindow : MonoBehaviour {
             useTxt.text = StatsManager.languageManager.GetTextValue("OBSTACLES_USE") + " (" + AxesCount + ")";
         }
 
-        _axeCounterRunnig = false;
+        _axeCounterRunning = false;
     }
 }
