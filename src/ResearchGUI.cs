@@ -164,14 +164,13 @@ public class ResearchGUI : MonoBehaviour {
             if(buttons[i] == actualButton)
                 actualNumber = i;
         }
-        GameObject gobject = buttons[actualNumber].gameObject;
-        Destroy(gobject.gameObject);
+        Destroy(buttons[actualNumber].gameObject);
         buttons.RemoveAt(actualNumber);
         RecalculatePos();
     }
 
-    public void SetActualButton(Button gobject) {
-        actualButton = gobject;
+    public void SetActualButton(Button button) {
+        actualButton = button;
     }
 
     void RecalculatePos() {
