@@ -25,7 +25,7 @@ public class RewardedAdsController : MonoBehaviour
     void Start()
     {
         // The first bonus comes after 60 to 90 seconds.
-        StatsManager.Instance.teslaTimer = (Random.Range(60f, 90f));
+        StatsManager.Instance.teslaTimer = Random.Range(60f, 90f);
         StartCoroutine(TeslaBonusCoroutine());
     }
 
@@ -35,7 +35,7 @@ public class RewardedAdsController : MonoBehaviour
         GUI.Instance.teslaPanelOpen = true;
         AdsManager.Instance.HideBanner();
         // The next countdown starts at once, while the panel is still showing.
-        StatsManager.Instance.teslaTimer = (Random.Range(160f, 200f));
+        StatsManager.Instance.teslaTimer = Random.Range(160f, 200f);
         StartCoroutine(TeslaBonusCoroutine());
     }
 
@@ -56,7 +56,7 @@ public class RewardedAdsController : MonoBehaviour
     public void TeslaPanelNo()
     {
         // Declining waits longer, 200 to 300 seconds.
-        StatsManager.Instance.teslaTimer = (Random.Range(200f, 300f));
+        StatsManager.Instance.teslaTimer = Random.Range(200f, 300f);
         SavingScript.Instance.SaveAllData(false);
         StartCoroutine(TeslaBonusCoroutine());
         teslaPanelAnim.SetTrigger("Hide");
